@@ -1,0 +1,8 @@
+using SDTM;
+using UnityEngine;
+
+namespace PaydayBounties {
+    public class Products
+    {
+    }
+}
