@@ -70,7 +70,7 @@ namespace PaydayBounties
                         GameManager.Instance.GameMessageServer(_cInfo, EnumGameMessages.Chat, "The bounty on " + ci.playerName + " has been increased to " + newAmount + currencyName, COLORS.ColorModName("Bounties"));
                     } else { 
                         PaydayBounties.Instance.bounties.Add(steamId, amount);
-                        PlayerUtils.SendChatMessageAs(_cInfo, "Your bounty of" + amount + currencyName + " has been created for " + ci.playerName, COLORS.ColorModName("Bounties"));
+                        PlayerUtils.SendChatMessageAs(_cInfo, "Your bounty of " + amount + currencyName + " has been created for " + ci.playerName, COLORS.ColorModName("Bounties"));
                         GameManager.Instance.GameMessageServer(_cInfo, EnumGameMessages.Chat, "A Bounty of " + amount + currencyName + " has been placed on " + ci.playerName, COLORS.ColorModName("Bounties"));
                     }
 

@@ -35,6 +35,20 @@ namespace PaydayBounties
             ChatCommands.Init();
         }
 
+        public void OnPlayerKilledByPlayer(ClientInfo _victim, ClientInfo _killer)
+        {
+            if (bounties.ContainsKey(_victim.playerId))
+            {
+                int amount = bounties[_victim.playerId];
+                string currencyName = " " + SDTMPaydayLib.API.Instance.CurrencyName;
+
+                SDTMPaydayLib.API.Instance.Add(_killer, amount, true);
+                bounties.Remove(_victim.playerId);
+                SaveBounties();
+                GameManager.Instance.GameMessageServer(_killer, EnumGameMessages.Chat, _killer.playerName + " has collected the bounty of " + amount + currencyName + " on " + _victim.playerName, COLORS.ColorModName("Bounties"));
+            }
+        }
+
         public void LoadBounties()
         {
             if (!File.Exists(filePath))
