@@ -75,10 +75,12 @@ public class BountyTests
         ClientInfo alice = Join("Alice", "111", 500);
         Join("Bob", "222", 0);
 
+        API.Instance.ChatMessage(alice, "!bounty Bob");
         API.Instance.ChatMessage(alice, "!bounty Carol 10");
         API.Instance.ChatMessage(alice, "!bounty Bob -5");
         API.Instance.ChatMessage(alice, "!bounty Bob 600");
 
+        Assert.Contains("Usage: !bounty <playername> <amount>", output.ToString());
         Assert.Contains("Player not found or not Online", output.ToString());
         Assert.Contains("Invalid Bounty Amount", output.ToString());
         Assert.Contains("Insufficient funds for this bounty", output.ToString());

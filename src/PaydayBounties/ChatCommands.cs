@@ -30,6 +30,12 @@ namespace PaydayBounties
         {
             string currencyName = " " + SDTMPaydayLib.API.Instance.CurrencyName;
 
+            if (_params.Count < 2)
+            {
+                PlayerUtils.SendChatMessageAs(_cInfo, COLORS.ColorError("Usage: !bounty <playername> <amount>"), COLORS.ColorModName("Bounties"));
+                return;
+            }
+
             foreach (string P in _params)
             {
                 Log.Out(P);
